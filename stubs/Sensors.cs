@@ -98,7 +98,6 @@ namespace Sensors
 
 		public void Dispose()
 		{
-			Rotated = null;
 		}
 	}
 }
