@@ -234,7 +234,7 @@ namespace ObneZo
 
 		/// <summary>
 		/// Milliseconds left before another shake is accepted. Each timer tick subtracts the
-		/// interval.
+		/// interval while it is above zero.
 		/// </summary>
 		private int m_iCoolTimCounter = 0;
 		private TaskListControl listBoxLog;
@@ -607,7 +607,10 @@ namespace ObneZo
 		{
 			// After a shake with the default CoolTime 1000, the counter goes 700, 400, 100, -200.
 			// The next shake is accepted on the fourth tick, about 1.2 s later.
-			m_iCoolTimCounter -= m_SensorTimer.Interval;
+			if (m_iCoolTimCounter > 0)
+			{
+				m_iCoolTimCounter -= m_SensorTimer.Interval;
+			}
 			GVector gv = GetSensorVector();
 			if (m_iCoolTimCounter <= 0)
 			{

@@ -135,7 +135,7 @@ namespace ObneZo
 				th32ParentProcessID=GetUInt(aData, ParentProcessIDOffset);
 				pcPriClassBase=GetUInt(aData, PriClassBaseOffset);
 				dwFlags=GetUInt(aData, dwFlagsOffset);
-				szExeFile=GetString(aData, ExeFileOffset, MAX_PATH);
+				szExeFile=GetString(aData, ExeFileOffset, MAX_PATH * 2);
 				th32MemoryBase=GetUInt(aData, MemoryBaseOffset);
 				th32AccessKey=GetUInt(aData, AccessKeyOffset);
 			}
@@ -208,8 +208,8 @@ namespace ObneZo
 			}
 		} 
 		/// <summary>
-		/// Zero means the process has no main window. GetProcesses uses this to leave out
-		/// windowless processes.
+		/// Zero means the process has no main window or has ended. GetProcesses uses this to leave
+		/// out windowless processes.
 		/// </summary>
 		public IntPtr GetWindowHandle()
 		{
@@ -223,11 +223,10 @@ namespace ObneZo
 				}
 				return proc.MainWindowHandle;
 			}
-            catch (Exception e) 
+            catch (Exception) 
 			{
-				// Any failure, such as a process that exited after the snapshot, is rethrown as a
-				// plain Exception with only the message kept. This also makes GetProcesses throw.
-				throw new Exception("Exception: "+e.Message);
+				// A process that exited after the snapshot has no window.
+				return IntPtr.Zero;
 			}
 		}
 		public static bool IsTaskMgrActived()
@@ -272,7 +271,7 @@ namespace ObneZo
 			// Get the handle from the selected process for terminating...
 			IntPtr phndl=OpenProcess(PROCESS_TERMINATE,false,(int)processId);
 			// Try terminating the program....
-			if(phndl!=(IntPtr)INVALID_HANDLE_VALUE)
+			if(phndl!=IntPtr.Zero)
 			{
 				TerminateProcess(phndl,0);
 				CloseHandle(phndl);
@@ -323,6 +322,7 @@ namespace ObneZo
 				} 
 				catch (Exception e) 
 				{
+					CloseToolhelp32Snapshot(ptr);
 					throw new Exception("Exception: "+e.Message);
 				}
 				// Close the snapshot handle to free memory

@@ -84,7 +84,14 @@ namespace ObneZo
 			XmlDocument myXmlDoc = new XmlDocument();
 			// With no resolver, external DTDs or entities named in the file are not fetched.
 			myXmlDoc.XmlResolver = null;
-			myXmlDoc.Load(fileStream);
+			try
+			{
+				myXmlDoc.Load(fileStream);
+			}
+			finally
+			{
+				fileStream.Close();
+			}
 			// Every attribute must be present, or .Value fails on null. The booleans must parse
 			// with Convert.ToBoolean, as the "True"/"False" written by SaveUsers do.
 			this.m_bAutoSwitch = Convert.ToBoolean(myXmlDoc.DocumentElement.Attributes["AutoSwitch"].Value);

@@ -231,6 +231,7 @@ namespace ObneZo
       DrawItems(g);
 
       e.Graphics.DrawImage(m_memBmp, 0, 0);    
+      g.Dispose();
     }
 
     /// <summary>
@@ -364,7 +365,9 @@ namespace ObneZo
         }
       }
 
-      g.DrawRectangle(new Pen(Color.Black), drawRect);
+      Pen penBorder = new Pen(Color.Black);
+      g.DrawRectangle(penBorder, drawRect);
+      penBorder.Dispose();
     }
 
     private int HitTest(int x, int y)
@@ -411,6 +414,10 @@ namespace ObneZo
       // time so it follows resizes.
       if (m_memBmp == null || m_memBmp.Width != this.Width - TaskListControl.Const.ScrollBarWidth || m_memBmp.Height != this.Height )
       {
+        if (m_memBmp != null)
+        {
+          m_memBmp.Dispose();
+        }
         m_memBmp     = new Bitmap(Width - TaskListControl.Const.ScrollBarWidth, Height);
 
         m_scrollBar.Left = Width - TaskListControl.Const.ScrollBarWidth;

@@ -48,6 +48,20 @@ namespace ObneZo.Tests
 		}
 
 		[Fact]
+		public void SwitchToAProgramThatHasEndedSinceTheListWasBuiltDoesNotFail()
+		{
+			using (Process sleep = StartSleep())
+			using (MainForm form = new MainForm())
+			{
+				sleep.Kill();
+				Assert.True(sleep.WaitForExit(5000));
+
+				SelectProcess(form, sleep);
+				form.Menu.MenuItems[0].PerformClick();
+			}
+		}
+
+		[Fact]
 		public void HidePutsTheSelectedNameOnTheHiddenList()
 		{
 			using (Process sleep = StartSleep())
