@@ -223,7 +223,7 @@ namespace ObneZo
 				}
 				return proc.MainWindowHandle;
 			}
-            catch (Exception) 
+            catch (Exception e) 
 			{
 				// A process that exited after the snapshot has no window.
 				return IntPtr.Zero;
