@@ -159,9 +159,7 @@ namespace ObneZo
 			}
 			private static string GetString(byte[] aData, int Offset, int Length)
 			{
-				string tmpString;
-				tmpString = System.Text.Encoding.Unicode.GetString(aData, Offset, Length);
-				return tmpString;
+				return System.Text.Encoding.Unicode.GetString(aData, Offset, Length);
 			}
 			private static void SetString(byte[] aData, int Offset, string Value)
 			{
@@ -175,7 +173,7 @@ namespace ObneZo
 			/// </summary>
 			public byte[] ToByteArray()
 			{															
-				byte[] buffer = new byte[564];
+				byte[] buffer = new byte[Size];
 				SetUInt(buffer, SizeOffset, Size);
 				return buffer;
 			}
