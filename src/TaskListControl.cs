@@ -304,8 +304,7 @@ namespace ObneZo
     {
       g.Clear(BackColor);
 
-      // The literal 14 mirrors Const.ScrollBarWidth, so the two must change together.
-      Rectangle drawRect = new Rectangle(0,0, Width - 14, Height - 1);
+      Rectangle drawRect = new Rectangle(0,0, Width - TaskListControl.Const.ScrollBarWidth, Height - 1);
       int y = 0;
       TaskListItem item;
 
